@@ -77,6 +77,8 @@ namespace CelikWordAddin.Tests
             Assert.Equal(1, _manager.FillDocument(new CardData { Ime = "Ана" }, false));
             Assert.Equal("Петар [IME] Ана ", document.Content.Text);
             Assert.Equal(0, _manager.FillDocument(_card, false, personNumber: 1));
+            Assert.Equal(3, _manager.ClearDocumentFields());
+            Assert.Equal("[IME] [IME] [IME] ", document.Content.Text);
         }
 
         [Fact]

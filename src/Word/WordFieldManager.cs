@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CelikWordAddin.Models;
 using CelikWordAddin.Services;
 using Microsoft.Office.Interop.Word;
@@ -228,8 +229,8 @@ namespace CelikWordAddin.Word
                     // Clear all Content Controls that belong to this add-in
                     if (cc.Tag.StartsWith("CELIK_"))
                     {
-                        // Restore placeholder text
-                        string placeholder = GetPlaceholderFromTag(cc.Tag);
+                        // Restore placeholder text (placeholders are keyed by the base tag, without "_P{n}")
+                        string placeholder = GetPlaceholderFromTag(Regex.Replace(cc.Tag, @"_P\d+$", ""));
                         cc.Range.Text = placeholder;
                         clearedCount++;
                     }
