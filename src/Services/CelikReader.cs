@@ -41,14 +41,14 @@ namespace CelikWordAddin.Services
             // Startup is tried with 4 first and then with 1. If both fail, reading still goes
             // ahead without a startup of our own.
             rc = Celik.CelikApi.EidStartup(4);
-            if (rc == 0)
+            if (rc == Celik.CelikApi.EID_OK)
             {
                 contextlessStarted = true;
             }
             else
             {
                 rc = Celik.CelikApi.EidStartup(1);
-                if (rc == 0)
+                if (rc == Celik.CelikApi.EID_OK)
                 {
                     contextlessStarted = true;
                 }
@@ -59,13 +59,13 @@ namespace CelikWordAddin.Services
                 // The read is first opened without a card type. If that fails, the older call is
                 // tried, and the card type it reports is ignored.
                 rc = Celik.CelikApi.EidBeginReadNoCardType("", IntPtr.Zero);
-                if (rc != 0)
+                if (rc != Celik.CelikApi.EID_OK)
                 {
                     int dummyCardType;
                     rc = Celik.CelikApi.EidBeginRead("", out dummyCardType);
                 }
 
-                if (rc != 0)
+                if (rc != Celik.CelikApi.EID_OK)
                 {
                     throw new InvalidOperationException($"Greška pri otvaranju kartice: {Celik.CelikApi.GetErrorMessage(rc)}");
                 }
@@ -76,21 +76,21 @@ namespace CelikWordAddin.Services
                 {
                     Celik.CelikApi.EID_DOCUMENT_DATA docData = new Celik.CelikApi.EID_DOCUMENT_DATA();
                     rc = Celik.CelikApi.EidReadDocumentData(ref docData);
-                    if (rc != 0)
+                    if (rc != Celik.CelikApi.EID_OK)
                     {
                         throw new InvalidOperationException($"Greška pri čitanju podataka o dokumentu: {Celik.CelikApi.GetErrorMessage(rc)}");
                     }
 
                     Celik.CelikApi.EID_FIXED_PERSONAL_DATA fixedData = new Celik.CelikApi.EID_FIXED_PERSONAL_DATA();
                     rc = Celik.CelikApi.EidReadFixedPersonalData(ref fixedData);
-                    if (rc != 0)
+                    if (rc != Celik.CelikApi.EID_OK)
                     {
                         throw new InvalidOperationException($"Greška pri čitanju ličnih podataka: {Celik.CelikApi.GetErrorMessage(rc)}");
                     }
 
                     Celik.CelikApi.EID_VARIABLE_PERSONAL_DATA varData = new Celik.CelikApi.EID_VARIABLE_PERSONAL_DATA();
                     rc = Celik.CelikApi.EidReadVariablePersonalData(ref varData);
-                    if (rc != 0)
+                    if (rc != Celik.CelikApi.EID_OK)
                     {
                         throw new InvalidOperationException($"Greška pri čitanju podataka o prebivalištu: {Celik.CelikApi.GetErrorMessage(rc)}");
                     }
@@ -101,7 +101,7 @@ namespace CelikWordAddin.Services
                     rc = Celik.CelikApi.EidReadPortrait(ref portrait);
                     
                     byte[] photoBytes = null;
-                    if (rc == 0 && portrait.portraitSize > 0)
+                    if (rc == Celik.CelikApi.EID_OK && portrait.portraitSize > 0)
                     {
                         try
                         {
