@@ -17,7 +17,7 @@ namespace CelikWordAddin.Celik
         /// <summary>
         /// This is the value callers are expected to pass to EidStartup.
         /// </summary>
-        private const int ApiVersion = 1;
+        public const int ApiVersion = 1;
 
         // Opcije
         public const int EID_O_KEEP_CARD_CLOSED = 0x01;

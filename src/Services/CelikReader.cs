@@ -47,7 +47,7 @@ namespace CelikWordAddin.Services
             }
             else
             {
-                rc = Celik.CelikApi.EidStartup(1);
+                rc = Celik.CelikApi.EidStartup(Celik.CelikApi.ApiVersion);
                 if (rc == Celik.CelikApi.EID_OK)
                 {
                     contextlessStarted = true;
